@@ -4,9 +4,12 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ClientInterfaces;
 using ClientInterfaces.Exceptions;
+using ApplicationConstants;
 
 
 namespace CyreZo{
+	using GUIFuncLib = global::GUIFuncLib.GUIFuncLib;
+	using AppDataHandler = global::AppDataHandler.AppDataHandler;
 	/// <summary>
 	/// Summary description for FrmSMSSettings.
 	/// </summary>
@@ -486,6 +489,7 @@ namespace CyreZo{
                     dataHandler.WriteKey("FlagUseDefaultSMSC", chkDefSMSC.Checked.ToString());
                     dataHandler.WriteKey("KeySMSTelephone", txtSIMTelNo.Text);
                     dataHandler.WriteKey("FlagReqSMSStatus", chkReqStatus.Checked.ToString());
+                    dataHandler.WriteKey("KeySMSValidity", uiMsgValidity.ToString());
                     dataHandler.UpdateGUIDataFile();
 
 

@@ -3,11 +3,16 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
+using ClientInterfaces;
+using ApplicationConstants;
 
 
 namespace CyreZo
 {
-	public class ImportExportFromSim : DotNetMagicLocal.RoundForm
+	using GUIFuncLib = global::GUIFuncLib.GUIFuncLib;
+	using AppDataHandler = global::AppDataHandler.AppDataHandler;
+	using LanguageHandler = global::LanguageHandler.LanguageHandler;
+	public class ImportExportFromSim : RoundForm
 	{
 		private ZMLabel lblDirection = null;
 		private ImgButton btnCancel = null;	

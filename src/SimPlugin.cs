@@ -4,9 +4,12 @@ using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Menus;
+using ApplicationConstants;
 
 namespace CyreZo
 {
+    using GUIFuncLib = global::GUIFuncLib.GUIFuncLib;
+    using AppDataHandler = global::AppDataHandler.AppDataHandler;
     public class SimPlugin : IGUIPluginExtension, IGUIPluginImpExp, IGUIPlugin
     {
         #region PrivateMembers
@@ -37,6 +40,33 @@ namespace CyreZo
             try
             {
                 simPluginMenus = new GUIPluginMenus();
+
+                mnuCommandExportToSim = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Contacts_To_SIM_Card), new EventHandler(mnuCommandExportToSim_Click));
+                mnuCommandSimExport = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Export));
+                mnuCommandSimExport.MenuCommands.Add(mnuCommandExportToSim);
+                mnuSimExport = new GUIPluginMenu(mnuCommandSimExport);
+
+                mnuCommandImportToSim = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Contacts_From_SIM_Card), new EventHandler(mnuCommandImportToSim_Click));
+                mnuCommandSimImport = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Import));
+                mnuCommandSimImport.MenuCommands.Add(mnuCommandImportToSim);
+                mnuSimImport = new GUIPluginMenu(mnuCommandSimImport);
+
+                mnuCommandSMSSettings = new MenuCommand("SMS Settings", new EventHandler(mnuCommandSMSSettings_Click));
+                mnuSMSSettings = new GUIPluginMenu(mnuCommandSMSSettings);
+
+                mnuCommandEnableSimPin = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Enable), new EventHandler(mnuCommandEnableSimPin_Click));
+                mnuCommandDisableSimPin = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Disable), new EventHandler(mnuCommandDisableSimPin_Click));
+                mnuCommandChangeSimPin = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.Change), new EventHandler(mnuCommandChangeSimPin_Click));
+                mnuCommandSimPin = new MenuCommand(GUIFuncLib.ActiveLang.getString(Common.SIM_Pin));
+                mnuCommandSimPin.MenuCommands.Add(mnuCommandEnableSimPin);
+                mnuCommandSimPin.MenuCommands.Add(mnuCommandDisableSimPin);
+                mnuCommandSimPin.MenuCommands.Add(mnuCommandChangeSimPin);
+                mnuSimPin = new GUIPluginMenu(mnuCommandSimPin);
+
+                simPluginMenus.Add(mnuSimExport);
+                simPluginMenus.Add(mnuSimImport);
+                simPluginMenus.Add(mnuSMSSettings);
+                simPluginMenus.Add(mnuSimPin);
             }
             catch (Exception)
             {

@@ -12,6 +12,8 @@ using LanguageHandler;
 using CommonInterfaces;
 using ClientInterfaces;
 using AppDataHandler;
+using ApplicationConstants;
+using static GUIFuncLib.GUIFuncLib;
 
 namespace CyreZo
 {

@@ -11,6 +11,8 @@ using AppDataHandler;
 
 namespace CyreZo
 {
+    using GUIFuncLib = global::GUIFuncLib.GUIFuncLib;
+    using AppDataHandler = global::AppDataHandler.AppDataHandler;
     public class SMSThread
     {
 

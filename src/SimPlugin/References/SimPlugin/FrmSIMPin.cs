@@ -2,9 +2,13 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using ClientInterfaces;
+using ApplicationConstants;
 
 namespace CyreZo
 {
+	using GUIFuncLib = global::GUIFuncLib.GUIFuncLib;
+	using AppDataHandler = global::AppDataHandler.AppDataHandler;
 	public class FrmSIMPin : RoundForm
 	{
 		private System.ComponentModel.Container components = null;

@@ -221,6 +221,8 @@ namespace CyreZo
 
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
         {
+            if (DataGridTableStyle.DataGrid.DataSource == null)
+                return;     // Mono's grid still paints the old rows after its data is taken away; Windows' does not
             DataGridFlatTextBoxEventArgs e = new DataGridFlatTextBoxEventArgs(rowNum);
             if (FormatCellEvent != null)
                 FormatCellEvent(this, e);

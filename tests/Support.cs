@@ -82,11 +82,18 @@ namespace CyreZo.Tests
             };
             Console.SetOut(output);
             Console.SetError(errors);
+            Application.ThreadException += Record;
             plugin.SetControllerRef(host);
+        }
+
+        private void Record(object sender, System.Threading.ThreadExceptionEventArgs e)
+        {
+            stdout.WriteLine("THREADEX " + e.Exception);
         }
 
         public void Dispose()
         {
+            Application.ThreadException -= Record;
             DisplayMessage.Answer = null;
             Console.SetOut(stdout);
             Console.SetError(stderr);
@@ -142,8 +149,14 @@ namespace CyreZo.Tests
                     }
             };
             timer.Start();
-            open();
-            timer.Stop();
+            try
+            {
+                open();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
             return dialog;
         }
 

@@ -251,7 +251,7 @@ namespace CyreZo
 
         public static DialogResult Show(string text, Form owner, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return Show(text, Application.ProductName, owner, buttons, icon);
+            return Show(text, "CyreZo", owner, buttons, icon);
         }
 
         public static DialogResult Show(string text, Form owner)

@@ -76,7 +76,7 @@ namespace CyreZo.Tests
             Assert.True(Find<Button>(window, "imgButtonReply").Visible && Find<Button>(window, "imgButtonDelete").Visible);
             Assert.Equal(new[] { 0, 1 }, Messages(SMSFolderType.Inbox).Cast<ShortMessage>().Select(m => m.Read));
             Assert.Equal(1, host.UnreadMails);
-            Assert.Contains(50409, host.Events);
+            Assert.Contains(50409, host.NetworkEvents);
             painted = null;
             Grid(window).Refresh();
             Pump(() => painted != null);
@@ -187,7 +187,7 @@ namespace CyreZo.Tests
             Assert.Equal("1", sent.MSGID);
             Assert.Contains("Modem: sent PDU " + waiting.PDUMessage + " (reference 1)", output.ToString());
             Assert.Equal(1, SMSThread.OutboxStatus);
-            Assert.Contains(50408, host.Events);
+            Assert.Contains(50408, host.NetworkEvents);
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace CyreZo.Tests
 {
     public class TestHost : Form, IGUIPluginController
     {
-        public readonly List<int> Events = new List<int>();
+        public readonly List<int> NetworkEvents = new List<int>();
         public readonly List<Form> Clients = new List<Form>();
         public int UnreadMails = -1, ContactActs;
         public bool? SettingsMenu;
@@ -44,7 +44,7 @@ namespace CyreZo.Tests
             PluginTest.Pump();
         }
 
-        public void onNetworkEventOccurred(NetworkType networkType, int eventCode, int eventValue, object arg1, object arg2) { Events.Add(eventCode); }
+        public void onNetworkEventOccurred(NetworkType networkType, int eventCode, int eventValue, object arg1, object arg2) { NetworkEvents.Add(eventCode); }
         public int UnReadMails { set { UnreadMails = value; } }
         public void PerformGUIAct(MainPluginActs act) { ContactActs++; }
         public void checkSettingsMenu(bool enable) { SettingsMenu = enable; }

@@ -2,7 +2,9 @@ using System.Collections;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using CommonInterfaces;
 using Xunit;
@@ -113,14 +115,17 @@ namespace CyreZo.Tests
         [Fact]
         public void ComposeFromTheHostPutsTheMessageIntoTheOutbox()
         {
+            List<Thread> threads = new List<Thread>();
             Form dialog = WhileModal(() => plugin.PerformAct(800, new object[] { "OpenSendSMS_+447700900123" }), delegate (Form compose)
             {
                 Assert.Equal("+447700900123", Find<TextBox>(compose, "txtPhoneNo").Text);
                 Find<TextBox>(compose, "txtMessage").Text = "See you at six";
                 Assert.Equal("736 ", Find<Label>(compose, "lblLeft").Text);
+                Find<Button>(compose, "imgButtonSend").EnabledChanged += delegate { threads.Add(Thread.CurrentThread); };
                 Send((FrmSendSMS)compose);
             });
             Assert.IsType<FrmSendSMS>(dialog);
+            Assert.Equal(new[] { Thread.CurrentThread, Thread.CurrentThread }, threads);
             ShortMessage sent = (ShortMessage)Assert.Single(Messages(SMSFolderType.Outbox));
             Assert.Equal("+447700900123", sent.To);
             Assert.Equal("See you at six", sent.SMSMessage);
@@ -136,7 +141,7 @@ namespace CyreZo.Tests
             Assert.Equal("Carol", carol.Text);
             contacts.SelectedNode = carol;
             Press(contacts, '\r');
-            Assert.Equal("447700900101", Find<TextBox>(compose, "txtPhoneNo").Text);
+            Assert.Equal("+447700900101", Find<TextBox>(compose, "txtPhoneNo").Text);
             Assert.Equal(new[] { false, false, false, false, true, true },
                          new[] { '7', ';', '+', '\b', 'a', ' ' }.Select(key => Press(Find<TextBox>(compose, "txtPhoneNo"), key)));
         }
@@ -170,6 +175,20 @@ namespace CyreZo.Tests
         }
 
         [Fact]
+        public void MessageThatCantBeBuiltIsNotSavedAndTheFormStaysOpen()
+        {
+            GUIFuncLib.GUIFuncLib.DataHandler.WriteKey("KeySMSClass", "");
+            FrmSendSMS compose = Compose("+447700900123", "Hello", false);
+            Button send = Find<Button>(compose, "imgButtonSend");
+            send.PerformClick();
+            Pump(() => send.Enabled);
+            Pump();
+            Assert.False(compose.IsDisposed);
+            Assert.Null(Folder(SMSFolderType.Outbox).GetMessages());
+            Assert.Contains("ERROR [CyreZo] System.ArgumentException", errors.ToString());
+        }
+
+        [Fact]
         public void SaveKeepsTheMessageInDraft()
         {
             Send(Compose("111", "later", false), "imgButtonSave");
@@ -181,11 +200,12 @@ namespace CyreZo.Tests
         public void OutboxIsSentThroughTheModemIntoSentItems()
         {
             ShortMessage waiting = Seed(SMSFolderType.Outbox, "+447700900123", "Hello");
+            ShortMessage next = Seed(SMSFolderType.Outbox, "+447700900124", "Hello again");
             plugin.PerformAct(800, new object[] { "SMSTHREADSTART" });
             Assert.Empty(Messages(SMSFolderType.Outbox));
-            ShortMessage sent = (ShortMessage)Assert.Single(Messages(SMSFolderType.Sent));
-            Assert.Equal("1", sent.MSGID);
+            Assert.Equal(new[] { "1", "2" }, Messages(SMSFolderType.Sent).Cast<ShortMessage>().Select(m => m.MSGID));
             Assert.Contains("Modem: sent PDU " + waiting.PDUMessage + " (reference 1)", output.ToString());
+            Assert.Contains("Modem: sent PDU " + next.PDUMessage + " (reference 2)", output.ToString());
             Assert.Equal(1, SMSThread.OutboxStatus);
             Assert.Contains(50408, host.NetworkEvents);
         }
@@ -199,23 +219,23 @@ namespace CyreZo.Tests
             Seed(SMSFolderType.Outbox, "+447700900123", "Hello");
             plugin.PerformAct(800, new object[] { "SMSTHREADSTART" });
             Assert.Contains("Modem: sent to +447700900123, class 2, delivery report True: Hello (reference 1)", output.ToString());
+            Assert.Equal("+447700900123", ((ShortMessage)Assert.Single(Messages(SMSFolderType.Sent))).To);
         }
 
         [Fact]
         public void MessageThatCantBeSentIsMarkedFailedAndTriedOnALaterPass()
         {
             Seed(SMSFolderType.Outbox, "+447700900123", "Hello");
+            Seed(SMSFolderType.Outbox, "+447700900124", "Hello again");
             modem.NetworkUp = false;
             plugin.PerformAct(800, new object[] { "SMSTHREADSTART" });
             Assert.Contains("WARNING [CyreZo] Network unavailable", errors.ToString());
-            Assert.Equal("Failed", ((ShortMessage)Assert.Single(Messages(SMSFolderType.Outbox))).MSGID);
+            Assert.Equal(new[] { "Failed", "Failed" }, Messages(SMSFolderType.Outbox).Cast<ShortMessage>().Select(m => m.MSGID));
 
             modem.NetworkUp = true;
             plugin.PerformAct(800, new object[] { "SMSTHREADSTART" });
-            Assert.Equal("", ((ShortMessage)Assert.Single(Messages(SMSFolderType.Outbox))).MSGID);
-            plugin.PerformAct(800, new object[] { "SMSTHREADSTART" });
             Assert.Empty(Messages(SMSFolderType.Outbox));
-            Assert.Single(Messages(SMSFolderType.Sent));
+            Assert.Equal(2, Messages(SMSFolderType.Sent).Count);
         }
 
         [Fact]
@@ -240,6 +260,14 @@ namespace CyreZo.Tests
             WhileModal(() => Click(window, "imgButtonForward"), compose => forwarded = Find<TextBox>(compose, "txtMessage").Text);
             Assert.Equal("+447700900101", replyTo);
             Assert.Equal("Are you in?", forwarded);
+            ShortMessage numberOnly = new ShortMessage();
+            numberOnly.To = "+447700900155";
+            numberOnly.SMSMessage = "Call me back";
+            Folder(SMSFolderType.Inbox).SaveMessage(numberOnly);
+            Click(window, "flexButtonInbox");
+            Select(window, 1);
+            WhileModal(() => Click(window, "imgButtonReply"), compose => replyTo = Find<TextBox>(compose, "txtPhoneNo").Text);
+            Assert.Equal("+447700900155", replyTo);
 
             Seed(SMSFolderType.Draft, "+447700900102", "Draft text");
             Click(window, "flexButtonDraft");

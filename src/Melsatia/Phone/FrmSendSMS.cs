@@ -466,7 +466,7 @@ namespace CyreZo
         /// <param name="strNumber"></param>
         private void AddPhoneNumbers(string strNumber)
         {
-            strNumber = Regex.Replace(strNumber, @"\D+", "");
+            strNumber = Regex.Replace(strNumber, @"[^\d+]+", "");
             if (txtPhoneNo.Text.Trim() == "")
                 txtPhoneNo.Text = strNumber;
             else
@@ -636,6 +636,7 @@ namespace CyreZo
             catch (System.Exception ex)
             {
                 GUIFuncLib.GUIFuncLib.ActiveBugsHandler.Log(ex, "CyreZo");
+                throw;
             }
             return objSMArr;
         }
@@ -816,10 +817,13 @@ namespace CyreZo
 
         private void EndProcess(IAsyncResult iAResult)
         {
+            if (InvokeRequired) { BeginInvoke(new AsyncCallback(EndProcess), iAResult); return; }
             CyreZo.FrmSendSMS.SendSMS del1 = (CyreZo.FrmSendSMS.SendSMS)((AsyncResult)iAResult).AsyncDelegate;
-            del1.EndInvoke(iAResult);
+            bool blSaved = true;
+            try { del1.EndInvoke(iAResult); }
+            catch (System.Exception) { blSaved = false; }
             HideStatus();
-            this.Close();
+            if (blSaved) this.Close();
         }
         /// <summary>
         /// called to start the thread
@@ -851,6 +855,7 @@ namespace CyreZo
         /// </summary>
         private void StartProcess()
         {
+            if (InvokeRequired) { Invoke(new SendSMS(StartProcess)); return; }
             switch (intType)
             {
                 case 0:

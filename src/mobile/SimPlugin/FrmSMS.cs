@@ -1576,6 +1576,8 @@ namespace CyreZo
 					}				
 
 					objSendMsg.txtPhoneNo.Text			=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[0].ToString();
+					if(objSendMsg.txtPhoneNo.Text.Trim() == "")
+						objSendMsg.txtPhoneNo.Text		=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[1].ToString();
 					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
 						objSendMsg.TopMost			=	true;
 

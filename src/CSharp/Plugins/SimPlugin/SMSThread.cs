@@ -58,7 +58,6 @@ namespace CyreZo
             objSMSInfo.TypeOfAddress_Of_Phone = new TypOfAddr();
             if (newMsg.To.StartsWith("+"))
             {
-                newMsg.To = newMsg.To.Substring(1);
                 objSMSInfo.TypeOfAddress_Of_Phone.TypeOfNumber = TypOfNum.InternationalNumber;
             }
             else
@@ -70,7 +69,7 @@ namespace CyreZo
             objSMSInfo.TypeOfAddress_Of_SMSC.NumberingPlan = NumPlan.ISDN_E164;
             objSMSInfo.TypeOfAddress_Of_SMSC.TypeOfNumber = TypOfNum.InternationalNumber;
 
-            objSMSInfo.PhoneNo = newMsg.To;
+            objSMSInfo.PhoneNo = newMsg.To.TrimStart('+');
             objSMSInfo.Message = newMsg.SMSMessage;
 
             return objSMSInfo;
@@ -190,7 +189,7 @@ namespace CyreZo
                 objSMSManager.MessagesFolder = SMSFolderType.Outbox;
                 objSMSMessages = objSMSManager.GetMessages();
                 count = objSMSMessages.ShortMessages.Length;
-                break;
+                if (Array.TrueForAll(objSMSMessages.ShortMessages, m => m.MSGID.Trim() == "Failed")) break;
             }
             objSMSMessages = null;
             objSMSManager = null;

@@ -439,7 +439,7 @@ namespace CyreZo{
             objPlugin = GUIFuncLib.GetActivePlugin(typeof(ISMS));
 
             SMSSettings objSets = new SMSSettings("", 0, false, 0);
-            bool blnRequestDelivery = false;
+            bool blnRequestDelivery = chkReqStatus.Checked;
             uiMsgValidity = 0;
             intMsgC = 1;
             string strSMSCNo = txtSMSCNo.Text;

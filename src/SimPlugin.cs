@@ -127,6 +127,7 @@ namespace CyreZo
                         if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                             dlg.TopMost = true;
                         dlg.ShowDialog(simPluginController as Form);
+                        dlg.Dispose();
                     }
                     else
                         if (arguments[0].ToString() == Common.Enter_PUK)
@@ -135,6 +136,7 @@ namespace CyreZo
                             if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                 dlg.TopMost = true;
                             dlg.ShowDialog(simPluginController as Form);                            
+                            dlg.Dispose();
                         }
                         else
                             if (arguments[0].ToString() == Common.Disable)
@@ -143,6 +145,7 @@ namespace CyreZo
                                 if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                     dlg.TopMost = true;
                                 dlg.ShowDialog(simPluginController as Form);                                
+                                dlg.Dispose();
                             }
                     else
                         if (arguments[0].ToString() == Common.Change)
@@ -151,6 +154,7 @@ namespace CyreZo
                             if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                 dlg.TopMost = true;
                             dlg.ShowDialog(simPluginController as Form);                           
+                            dlg.Dispose();
                         }
                     else
                         if (arguments[0].ToString() == Common.Enable)
@@ -159,6 +163,7 @@ namespace CyreZo
                             if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                 dlg.TopMost = true;
                             dlg.ShowDialog(simPluginController as Form);                            
+                            dlg.Dispose();
                         }
                         else
                             if (arguments[0].ToString() == "STOPSMSTHREAD")
@@ -175,6 +180,7 @@ namespace CyreZo
                                         if (GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                             dlg.TopMost = true;
                                         dlg.ShowDialog(simPluginController as Form);
+                                        dlg.Dispose();
 
                                     }
                                     catch (Exception e)
@@ -256,6 +262,7 @@ namespace CyreZo
                                                             ImportExportFromSim frmImpExpSIM = new ImportExportFromSim(false);
                                                             frmImpExpSIM.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
                                                             frmImpExpSIM.ShowDialog(simPluginController as Form);
+                                                            frmImpExpSIM.Dispose();
                                                         }
                                                         else
                                                             if (arguments[0].ToString().StartsWith("OPENEXPTOSIM"))
@@ -263,6 +270,7 @@ namespace CyreZo
                                                                 ImportExportFromSim frmImpExpSIM = new ImportExportFromSim(true);
                                                                 frmImpExpSIM.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
                                                                 frmImpExpSIM.ShowDialog(simPluginController as Form);
+                                                                frmImpExpSIM.Dispose();
                                                             }
                                                             else
                                                                 if (arguments[0].ToString().StartsWith("OPENIMPTOSIM"))
@@ -270,6 +278,7 @@ namespace CyreZo
                                                                     ImportExportFromSim frmImpExpSIM = new ImportExportFromSim(false);
                                                                     frmImpExpSIM.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
                                                                     frmImpExpSIM.ShowDialog(simPluginController as Form);
+                                                                    frmImpExpSIM.Dispose();
                                                                 }
                                                                 else
                                                                     if (arguments[0].ToString().StartsWith("OPENSMSSETTINGS"))
@@ -278,6 +287,7 @@ namespace CyreZo
                                                                         if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
                                                                             frmSMSSettings.TopMost = true;
                                                                         frmSMSSettings.ShowDialog(simPluginController as Form);
+                                                                        frmSMSSettings.Dispose();
                                                                     }
 
             }
@@ -319,6 +329,7 @@ namespace CyreZo
             ImportExportFromSim frmImpExpSIM = new ImportExportFromSim(true);
             frmImpExpSIM.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmImpExpSIM.ShowDialog(simPluginController as Form);
+            frmImpExpSIM.Dispose();
         }
 
         private void mnuCommandImportToSim_Click(object sender, EventArgs e)
@@ -326,6 +337,7 @@ namespace CyreZo
             ImportExportFromSim frmImpExpSIM = new ImportExportFromSim(false);
             frmImpExpSIM.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmImpExpSIM.ShowDialog(simPluginController as Form);
+            frmImpExpSIM.Dispose();
         }
 
         private void mnuCommandSMSSettings_Click(object sender, EventArgs e)
@@ -333,6 +345,7 @@ namespace CyreZo
             FrmSMSSettings frmSMSSettings = new FrmSMSSettings();
             frmSMSSettings.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmSMSSettings.ShowDialog(simPluginController as Form);
+            frmSMSSettings.Dispose();
         }
 
         private void mnuCommandEnableSimPin_Click(object sender, EventArgs e)
@@ -340,6 +353,7 @@ namespace CyreZo
             FrmSIMPin frmSIMPin = new FrmSIMPin(Common.Enable);
             frmSIMPin.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmSIMPin.ShowDialog(simPluginController as Form);
+            frmSIMPin.Dispose();
         }
 
         private void mnuCommandDisableSimPin_Click(object sender, EventArgs e)
@@ -347,6 +361,7 @@ namespace CyreZo
             FrmSIMPin frmSIMPin = new FrmSIMPin(Common.Disable);
             frmSIMPin.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmSIMPin.ShowDialog(simPluginController as Form);
+            frmSIMPin.Dispose();
         }
 
         private void mnuCommandChangeSimPin_Click(object sender, EventArgs e)
@@ -354,6 +369,7 @@ namespace CyreZo
             FrmSIMPin frmSIMPin = new FrmSIMPin(Common.Change);
             frmSIMPin.TopMost = GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop;
             frmSIMPin.ShowDialog(simPluginController as Form);
+            frmSIMPin.Dispose();
         }
         #endregion
 

@@ -890,9 +890,10 @@ namespace CyreZo
 
 				arrlstInboxMessages = objSMSManager.GetMessagesArray();
 			}
-			catch
+			catch(Exception ex)
 			{
-
+				GUIFuncLib.GUIFuncLib.ActiveBugsHandler.Log(ex,"CyreZo");
+				arrlstInboxMessages = new ArrayList();
 			}
 			if(dsData.Tables.Count > 0)
 			{

@@ -424,8 +424,8 @@ namespace CyreZo
 						lblSIMPinConf.Text = GUIFuncLib.ActiveLang.getString(Common.Enter_PUK);
 						lblSIMPin.Text = GUIFuncLib.ActiveLang.getString(Common.EnterSimPin);
 						imgButtonCancel.Visible = false;
-						this.Text = GUIFuncLib.ActiveLang.getString(Common.SIM_Pin) +" "+GUIFuncLib.ActiveLang.getString(m_strOption);
 						m_strOption = Common.Enter_PUK;
+						this.Text = GUIFuncLib.ActiveLang.getString(Common.SIM_Pin) +" "+GUIFuncLib.ActiveLang.getString(m_strOption);
 					}
 
 					if(blClose) Close();

@@ -1092,7 +1092,7 @@ namespace CyreZo
 			}
 
 			FrmSendSMS objSendSMS	=	new FrmSendSMS();
-			if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
+			if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
 				objSendSMS.TopMost		=	true;
 
 			objSendSMS.ShowDialog(this);
@@ -1129,7 +1129,7 @@ namespace CyreZo
 				return;
 			}
 			ImportExportFromSim objImportExportFromSim	=	new ImportExportFromSim(false);
-			if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
+			if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
 				objImportExportFromSim.TopMost		=	true;
 
 			objImportExportFromSim.ShowDialog(this);
@@ -1392,7 +1392,7 @@ namespace CyreZo
 					objSendMsg  =	new FrmSendSMS();
 					objSendMsg.txtMessage.Text			=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[4].ToString();
 
-					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
+					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
 						objSendMsg.TopMost			=	true;
 
 					objSendMsg.ShowDialog();
@@ -1487,7 +1487,7 @@ namespace CyreZo
 						objSendMsg.txtMessage.Text			=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[4].ToString();
 					}					
 
-					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
+					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
 						objSendMsg.TopMost			=	true;
 
 					objSendMsg.ShowDialog();
@@ -1579,7 +1579,7 @@ namespace CyreZo
 					objSendMsg.txtPhoneNo.Text			=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[0].ToString();
 					if(objSendMsg.txtPhoneNo.Text.Trim() == "")
 						objSendMsg.txtPhoneNo.Text		=	((DataView)dgFolder.DataSource).Table.Rows[intSelectedRowNo].ItemArray[1].ToString();
-					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.ZafariPreferences.AlwaysOnTop)
+					if(GUIFuncLib.GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
 						objSendMsg.TopMost			=	true;
 
 					objSendMsg.ShowDialog();

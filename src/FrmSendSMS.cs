@@ -769,7 +769,7 @@ namespace CyreZo
             {
                 objSMSManager = new SMSManager();
                 objSMSManager.SMSFolderPath = MessageFolderPath;
-                objSMSManager.MessagesFolder = SMSFolderType.DRAFTS;
+                objSMSManager.MessagesFolder = SMSFolderType.Draft;
                 intType = 1;
                 StartThread();
             }
@@ -791,7 +791,7 @@ namespace CyreZo
             {
                 objSMSManager = new SMSManager();
                 objSMSManager.SMSFolderPath = MessageFolderPath;
-                objSMSManager.MessagesFolder = SMSFolderType.SENT;
+                objSMSManager.MessagesFolder = SMSFolderType.Outbox;
                 intType = 0;
                 StartThread();
             }

@@ -172,7 +172,7 @@ namespace CyreZo
                         {
                             objSMSManager.MessagesFolder = SMSFolderType.Outbox;
                             objSMSManager.RemoveMessage(msg);
-                            objSMSManager.MessagesFolder = SMSFolderType.SentItems;
+                            objSMSManager.MessagesFolder = SMSFolderType.Sent;
                             msg.MSGID = uintRefNo.ToString();
                             objSMSManager.SaveMessage(msg);
                             m_intOutboxStatus = 1;

@@ -22,7 +22,7 @@ namespace CyreZo
         private MenuCommand mnuCommandExportToSim = null, mnuCommandImportToSim = null;
         private MenuCommand mnuCommandEnableSimPin = null, mnuCommandDisableSimPin = null, mnuCommandChangeSimPin = null;
         private BugsHandler errorHandler = null;
-        private MelsatiaPrefs zafariprefs;
+        private MelsatiaPrefs melsatiaPrefs;
         private AppDataHandler dataHandler = null;
         private ImgButton imgButtonSMS;
         #endregion
@@ -30,7 +30,7 @@ namespace CyreZo
         #region PublicMethods
         public SimPlugin()
         {
-            zafariprefs = new MelsatiaPrefs();
+            melsatiaPrefs = new MelsatiaPrefs();
             errorHandler = BugsHandler.Instance;
             dataHandler = AppDataHandler.Instance;
         }

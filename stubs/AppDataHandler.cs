@@ -98,15 +98,10 @@ namespace AppDataHandler
         }
     }
 
-    /// <summary>The user's preferences; the plug-in knows them under two names.</summary>
+    /// <summary>The user's preferences.</summary>
     public class ZMPreferences
     {
         public readonly MelsatiaPrefs MelsatiaPreferences = new MelsatiaPrefs();
-
-        public MelsatiaPrefs ZafariPreferences
-        {
-            get { return MelsatiaPreferences; }
-        }
     }
 }
 

@@ -9,11 +9,10 @@ using System.Xml;
 
 namespace CommonInterfaces
 {
-    /// <summary>The folders; SENT (the Outbox), DRAFTS and SentItems are other names of the same ones.</summary>
+    /// <summary>The folders.</summary>
     public enum SMSFolderType
     {
-        Inbox, Outbox, Draft, Sent, Deleted,
-        SENT = Outbox, DRAFTS = Draft, SentItems = Sent
+        Inbox, Outbox, Draft, Sent, Deleted
     }
 
     public class ShortMessage

@@ -1355,14 +1355,14 @@ namespace CyreZo
 		}
 		private int ReturnMessageRowNumber()
 		{
-			string intMessageID	= dgFolder[dgFolder.CurrentCell.RowNumber ,3].ToString();
+			string strMessageID	= dgFolder[dgFolder.CurrentCell.RowNumber ,3].ToString();
 			try
 			{
 				for(int intIndex = 0 ; intIndex < arrlstInboxMessages.Count ; intIndex++)
 				{
 					ShortMessage objMessage	=	(ShortMessage)arrlstInboxMessages[intIndex];
 					// check for rownumber form inbox arraylist
-					if(objMessage.ID.ToString() == intMessageID.Trim())
+					if(objMessage.ID.ToString() == strMessageID.Trim())
 					{
 						return intIndex;
 					}

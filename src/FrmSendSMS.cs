@@ -318,7 +318,7 @@ namespace CyreZo
             this.Name = "FrmSendSMS";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "FrmSendSMS";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSendS_Closing);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSendSMS_Closing);
             this.Closed += new System.EventHandler(this.FrmSendSMS_Closed);
             this.Activated += new System.EventHandler(this.FrmSendSMS_Activated);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.FrmSendSMS_Paint);
@@ -332,7 +332,7 @@ namespace CyreZo
         {            
         }
         
-        private void FrmSendS_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void FrmSendSMS_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
         }
 
@@ -423,14 +423,14 @@ namespace CyreZo
             txtMessage.Focus();
             txtMessage.MaxLength = MSGLENGTH;
             lblLeft.Text = MSGLENGTH.ToString() + "(0)";
-            DevicePlugin usbManager = null;
+            DevicePlugin mobileDevice = null;
             try
             {
-                usbManager = GUIFuncLib.GUIFuncLib.GetActivePlugin(NetworkType.USB);
-                if (usbManager == null)
-                    usbManager = GUIFuncLib.GUIFuncLib.GetActivePlugin(NetworkType.BT);
-                if (usbManager != null)
-                    pduSupported = ((ISMS)usbManager).SupportsPDU;
+                mobileDevice = GUIFuncLib.GUIFuncLib.GetActivePlugin(NetworkType.USB);
+                if (mobileDevice == null)
+                    mobileDevice = GUIFuncLib.GUIFuncLib.GetActivePlugin(NetworkType.BT);
+                if (mobileDevice != null)
+                    pduSupported = ((ISMS)mobileDevice).SupportsPDU;
                 else
                     pduSupported = true;
             }
@@ -439,9 +439,9 @@ namespace CyreZo
                 GUIFuncLib.GUIFuncLib.ActiveBugsHandler.Log(ex, "CyreZo");
             }
             chkConcMsg.Visible = true;
-            if (usbManager != null)
+            if (mobileDevice != null)
             {
-                if (usbManager.SelectedDevice.DescriptiveName.IndexOf("Novatel") >= 0)
+                if (mobileDevice.SelectedDevice.DescriptiveName.IndexOf("Novatel") >= 0)
                     chkConcMsg.Enabled = chkConcMsg.Checked = false;
             }
             else
@@ -714,8 +714,8 @@ namespace CyreZo
                     TreeView treeVw = (TreeView)sender;
                     if (treeVw.SelectedNode.Tag != null && treeVw.SelectedNode.Tag is Contact)
                     {
-                        Contact observer = (Contact)treeVw.SelectedNode.Tag;
-                        strMobileNo = FormatPhoneNumber(observer.PhoneNumber);
+                        Contact selectedContact = (Contact)treeVw.SelectedNode.Tag;
+                        strMobileNo = FormatPhoneNumber(selectedContact.PhoneNumber);
                         if (ValidNumber(strMobileNo))
                             AddPhoneNumbers(strMobileNo);
                     }
@@ -747,8 +747,8 @@ namespace CyreZo
             {
                 if ((tvwContacts.SelectedNode.Tag != null) && (tvwContacts.SelectedNode.Tag is Contact))
                 {
-                    Contact observer = (Contact)tvwContacts.SelectedNode.Tag;
-                    strMobileNo = FormatPhoneNumber(observer.PhoneNumber);
+                    Contact selectedContact = (Contact)tvwContacts.SelectedNode.Tag;
+                    strMobileNo = FormatPhoneNumber(selectedContact.PhoneNumber);
                     if (ValidNumber(strMobileNo))
                         AddPhoneNumbers(strMobileNo);
                 }
@@ -818,9 +818,9 @@ namespace CyreZo
         private void EndProcess(IAsyncResult iAResult)
         {
             if (InvokeRequired) { BeginInvoke(new AsyncCallback(EndProcess), iAResult); return; }
-            CyreZo.FrmSendSMS.SendSMS del1 = (CyreZo.FrmSendSMS.SendSMS)((AsyncResult)iAResult).AsyncDelegate;
+            SendSMS sendSMS = (SendSMS)((AsyncResult)iAResult).AsyncDelegate;
             bool blSaved = true;
-            try { del1.EndInvoke(iAResult); }
+            try { sendSMS.EndInvoke(iAResult); }
             catch (System.Exception) { blSaved = false; }
             HideStatus();
             if (blSaved) this.Close();
@@ -830,13 +830,13 @@ namespace CyreZo
         /// </summary>
         private void SuspendThread()
         {
-            ThreadSuspend instance = new ThreadSuspend(SuspendActiceStatus);
+            ThreadSuspend instance = new ThreadSuspend(SuspendActiveStatus);
             IAsyncResult ar = instance.BeginInvoke(null, null);
         }
         /// <summary>
         /// this dummy method is called to keep the thread open for access to the activestatus
         /// </summary>
-        private void SuspendActiceStatus()
+        private void SuspendActiveStatus()
         {
         }
         /// <summary>

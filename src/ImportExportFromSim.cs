@@ -163,7 +163,7 @@ namespace CyreZo
                     this.Text = langHandler.getString(Common.Contacts_From_SIM_Card);
             }
 
-            this.Closing += new CancelEventHandler(FrmImpExpContacts_Closing);
+            this.Closing += new CancelEventHandler(ImportExportFromSim_Closing);
             
             this.lblDirection.Text=langHandler.getString(Common.ClickOnImpExp);
             
@@ -343,7 +343,7 @@ namespace CyreZo
 		}
         
         
-        private void FrmImpExpContacts_Closing(object sender, CancelEventArgs e)
+        private void ImportExportFromSim_Closing(object sender, CancelEventArgs e)
         {
             //Disable the closing if process is runnings...
             e.Cancel = isProcessing;

@@ -191,10 +191,10 @@ namespace CyreZo
                                 else
                                     if (arguments[0].ToString() == "SHOWSMSFORM")
                                     {
-                                        FrmSMS frmToolStrip = new FrmSMS();
+                                        FrmSMS frmSMS = new FrmSMS();
                                         if(GUIFuncLib.DataHandler.ZMPreferences.MelsatiaPreferences.AlwaysOnTop)
-                                            frmToolStrip.TopMost = true;
-                                        simPluginController.ShowMDIClient(frmToolStrip);
+                                            frmSMS.TopMost = true;
+                                        simPluginController.ShowMDIClient(frmSMS);
                                     }
                                     else
                                         if (arguments[0].ToString().StartsWith("MenuImportExport"))
@@ -396,8 +396,8 @@ namespace CyreZo
         }
         private void imgButtonSMS_Click(object sender, EventArgs e)
         {
-           FrmSMS frmToolStrip = new FrmSMS();
-           simPluginController.ShowMDIClient(frmToolStrip);
+           FrmSMS frmSMS = new FrmSMS();
+           simPluginController.ShowMDIClient(frmSMS);
         }
 
         #endregion

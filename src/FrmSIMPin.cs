@@ -278,7 +278,7 @@ namespace CyreZo
 			DevicePlugin plugin=null;
 			int MIN_DIGIT = 4;
 
-			if(m_strOption == Common.Enter || m_strOption == Common.Enable.ToString() || m_strOption == Common.Disable)
+			if(m_strOption == Common.Enter || m_strOption == Common.Enable || m_strOption == Common.Disable)
 			{
 				if(chkSIMPin.Visible && !chkSIMPin.Checked)
 				{

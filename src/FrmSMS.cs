@@ -734,8 +734,7 @@ namespace CyreZo
 			{			
 				objSMSManager.MessagesFolder	=	objSMSType ;	// Inbox
 				objSMSManager.SetMessageReadStatus(((DataView)dgFolder.DataSource).Table.Rows[intRowNumber].ItemArray[5].ToString(),1);
-				int arrSimDisplayItemsCount	= (objSMSManager.GetMessages()).GetUnreadMessages();
-				SimPlugin.simPluginController.UnReadMails = arrSimDisplayItemsCount;
+				SimPlugin.simPluginController.UnReadMails = objSMSManager.GetMessages().GetUnreadMessages();
 				SimPlugin.simPluginController.onNetworkEventOccurred(NetworkType.GPRS, 50409, 1, null, null);
 			}
 		}
@@ -1065,10 +1064,9 @@ namespace CyreZo
 		}
 		private int ReturnHitTest(DataGrid.HitTestType hitTest)
 		{
-			DataGrid.HitTestType tempType=hitTest;
-			if(tempType==DataGrid.HitTestType.ColumnHeader)
+			if(hitTest==DataGrid.HitTestType.ColumnHeader)
 				return 1;
-			if(tempType==DataGrid.HitTestType.Cell)
+			if(hitTest==DataGrid.HitTestType.Cell)
 				return 0;
 
 			return 0;
@@ -1307,14 +1305,14 @@ namespace CyreZo
 					MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
 					if(dlg == DialogResult.Yes)
 					{
-						intConcatCount = ConcatMessageIDCount(strSplitID[0].ToString().Trim());
+						intConcatCount = ConcatMessageIDCount(strSplitID[0].Trim());
 						if(intConcatCount != int.Parse(strSplitID[1]))
 						{
 							DisplayMessage.Show(ActiveLang.getString(Common.SMS_Concatanate_Cant_Delete), this,
 							MessageBoxButtons.OK, MessageBoxIcon.Information);							
 							return;
 						}
-						TransferFullMessage(strSplitID[0].ToString().Trim());						
+						TransferFullMessage(strSplitID[0].Trim());						
 					}
 					else
 						return;
@@ -1362,7 +1360,7 @@ namespace CyreZo
 				{
 					ShortMessage objMessage	=	(ShortMessage)arrlstInboxMessages[intIndex];
 					// check for rownumber form inbox arraylist
-					if(objMessage.ID.ToString() == strMessageID.Trim())
+					if(objMessage.ID == strMessageID.Trim())
 					{
 						return intIndex;
 					}
@@ -1415,7 +1413,7 @@ namespace CyreZo
 						strSplitID = strConCatID.Split('|');
 						if(strSplitID != null)
 						{
-							intConcatCount = ConcatMessageIDCount(strSplitID[0].ToString().Trim());
+							intConcatCount = ConcatMessageIDCount(strSplitID[0].Trim());
 							if(intConcatCount != int.Parse(strSplitID[1]))
 							{
 								DisplayMessage.Show(ActiveLang.getString(Common.SMS_Concatanate_Cant_Forward), this,
@@ -1468,7 +1466,7 @@ namespace CyreZo
 						strSplitID = strConCatID.Split('|');
 						if(strSplitID != null)
 						{
-							intConcatCount = ConcatMessageIDCount(strSplitID[0].ToString().Trim());
+							intConcatCount = ConcatMessageIDCount(strSplitID[0].Trim());
 							if(intConcatCount != int.Parse(strSplitID[1]))
 							{
 								DisplayMessage.Show(ActiveLang.getString(Common.SMS_Concatanate_Cant_Forward), this,
@@ -1557,7 +1555,7 @@ namespace CyreZo
 						strSplitID = strConCatID.Split('|');
 						if(strSplitID != null)
 						{
-							intConcatCount = ConcatMessageIDCount(strSplitID[0].ToString().Trim());
+							intConcatCount = ConcatMessageIDCount(strSplitID[0].Trim());
 							if(intConcatCount != int.Parse(strSplitID[1]))
 							{
 								DisplayMessage.Show(ActiveLang.getString(Common.SMS_Concatanate_Cant_Reply), this,

@@ -452,7 +452,7 @@ namespace CyreZo{
                     if (flexComboBoxMsgClass.SelectedItem != null)
                     {
                         objItem = (FlexListItem)flexComboBoxMsgClass.SelectedItem;
-                        intMsgC = int.Parse(objItem.ItemValue.ToString());
+                        intMsgC = int.Parse(objItem.ItemValue);
                     }
                     else
                     {

@@ -116,7 +116,7 @@ namespace CyreZo
             this.txtMessage.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.txtMessage.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.txtMessage.Location = new System.Drawing.Point(9, 56);
-            this.txtMessage.MaxLength = 750;
+            this.txtMessage.MaxLength = MSGLENGTH;
             this.txtMessage.Multiline = true;
             this.txtMessage.Name = "txtMessage";
             this.txtMessage.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
@@ -381,8 +381,7 @@ namespace CyreZo
         private float getPerSMSLength()
         {
             if (!pduSupported) PERPDUSMSLENGTH = 140;
-            float ret = PERPDUSMSLENGTH;
-            return ret;
+            return PERPDUSMSLENGTH;
         }
 
         public void BlankMSGLength()
@@ -532,7 +531,7 @@ namespace CyreZo
                 string[] ContactNumbers = txtPhoneNo.Text.Trim().Split(strPhoneSeparator.ToCharArray());
                 #region Construct SM Array Text Mode
                 if (!chkConcMsg.Checked)
-                    objSMArr = new ShortMessage[(int)Math.Ceiling((float)this.txtMessage.Text.Length / PERSMSLENGTH) * ContactNumbers.Length];
+                    objSMArr = new ShortMessage[(int)Math.Ceiling(this.txtMessage.Text.Length / PERSMSLENGTH) * ContactNumbers.Length];
                 for (int index = 0; index < ContactNumbers.Length; index++)
                 {
                     if (ContactNumbers[index].Trim() != "")
@@ -550,11 +549,10 @@ namespace CyreZo
                                 {
                                     objSMArr[i] = new ShortMessage();
                                     objSMArr[i].From = "";
-                                    objSMArr[i].To = ContactNumbers[index].ToString();
+                                    objSMArr[i].To = ContactNumbers[index];
                                     objSMArr[i].SMSMessage = PDUArr[i].OriginalMsg;
                                     objSMArr[i].Read = 0;
-                                    string Recvd_Sent_Date = (DateTime.Now).ToString("HH:mm:ss dd-MM-yyyy");
-                                    objSMArr[i].Recvd_Sent_Date = Recvd_Sent_Date;
+                                    objSMArr[i].Recvd_Sent_Date = DateTime.Now.ToString("HH:mm:ss dd-MM-yyyy");
                                     objSMArr[i].MSGID = "";
                                     objSMArr[i].Acknowledge = "";
                                     objSMArr[i].DataEncoding = enScheme;
@@ -570,7 +568,7 @@ namespace CyreZo
                             setDCScheme(txtMessage.Text, out enScheme);
                             if (pduSupported)
                             {
-                                string strData = this.txtMessage.Text.ToString(), strEndText = "";
+                                string strData = this.txtMessage.Text, strEndText = "";
                                 for (int i = 0; i < parts; i++)
                                 {
                                     string strMessage = strData.Substring(0, strData.Length >= (PERPDUSMSLENGTH - intSIMSignatureLength) ? (int)(PERPDUSMSLENGTH - intSIMSignatureLength) : strData.Length);
@@ -582,16 +580,15 @@ namespace CyreZo
                                     strMessage = strEndText + strSIMSignature + " " + strMessage;
                                     objSMArr[subMessageParts] = new ShortMessage();
                                     objSMArr[subMessageParts].From = "";
-                                    objSMArr[subMessageParts].To = ContactNumbers[index].ToString();
+                                    objSMArr[subMessageParts].To = ContactNumbers[index];
                                     objSMArr[subMessageParts].SMSMessage = strMessage.Trim();
                                     objSMArr[subMessageParts].Read = 0;
-                                    string Recvd_Sent_Date = (System.DateTime.Now).ToString("HH:mm:ss dd-MM-yyyy");
-                                    objSMArr[subMessageParts].Recvd_Sent_Date = Recvd_Sent_Date;
+                                    objSMArr[subMessageParts].Recvd_Sent_Date = DateTime.Now.ToString("HH:mm:ss dd-MM-yyyy");
                                     objSMArr[subMessageParts].MSGID = "";
                                     objSMArr[subMessageParts].Acknowledge = "";
                                     strData = strData.Remove(0, strData.Length >= (PERPDUSMSLENGTH - intSIMSignatureLength) ? (int)(PERPDUSMSLENGTH - intSIMSignatureLength) : strData.Length);
                                     objSMArr[subMessageParts].DataEncoding = enScheme;
-                                    objSMArr[subMessageParts].PDUMessage = SMSInfo.ConvertToPDU(ContactNumbers[index].ToString(), strMessage.Trim(), DCScheme.ucs2, (MsgClass)Enum.Parse(typeof(MsgClass), dataHandler.ReadKey("KeySMSClass"), true));
+                                    objSMArr[subMessageParts].PDUMessage = SMSInfo.ConvertToPDU(ContactNumbers[index], strMessage.Trim(), DCScheme.ucs2, (MsgClass)Enum.Parse(typeof(MsgClass), dataHandler.ReadKey("KeySMSClass"), true));
                                     objSMArr[subMessageParts].CTID = "";
                                     subMessageParts++;
                                 }
@@ -599,7 +596,7 @@ namespace CyreZo
                             }
                             else
                             {
-                                string strData = this.txtMessage.Text.ToString(), strEndText = "";
+                                string strData = this.txtMessage.Text, strEndText = "";
                                 for (int i = 0; i < parts; i++)
                                 {
                                     string strMessage = strData.Substring(0, strData.Length >= (PERPDUSMSLENGTH - intSIMSignatureLength) ? (int)(PERPDUSMSLENGTH - intSIMSignatureLength) : strData.Length);
@@ -611,11 +608,10 @@ namespace CyreZo
                                     strMessage = strEndText + strSIMSignature + " " + strMessage;
                                     objSMArr[subMessageParts] = new ShortMessage();
                                     objSMArr[subMessageParts].From = "";
-                                    objSMArr[subMessageParts].To = ContactNumbers[index].ToString();
+                                    objSMArr[subMessageParts].To = ContactNumbers[index];
                                     objSMArr[subMessageParts].SMSMessage = strMessage.Trim();
                                     objSMArr[subMessageParts].Read = 0;
-                                    string Recvd_Sent_Date = (System.DateTime.Now).ToString("HH:mm:ss dd-MM-yyyy");
-                                    objSMArr[subMessageParts].Recvd_Sent_Date = Recvd_Sent_Date;
+                                    objSMArr[subMessageParts].Recvd_Sent_Date = DateTime.Now.ToString("HH:mm:ss dd-MM-yyyy");
                                     objSMArr[subMessageParts].MSGID = "";
                                     objSMArr[subMessageParts].Acknowledge = "";
                                     strData = strData.Remove(0, strData.Length >= (PERPDUSMSLENGTH - intSIMSignatureLength) ? (int)(PERPDUSMSLENGTH - intSIMSignatureLength) : strData.Length);
@@ -831,7 +827,7 @@ namespace CyreZo
         private void SuspendThread()
         {
             ThreadSuspend instance = new ThreadSuspend(SuspendActiveStatus);
-            IAsyncResult ar = instance.BeginInvoke(null, null);
+            instance.BeginInvoke(null, null);
         }
         /// <summary>
         /// this dummy method is called to keep the thread open for access to the activestatus
@@ -846,7 +842,7 @@ namespace CyreZo
         {
             SendSMS delAsyncStart = new SendSMS(StartProcess);
             AsyncCallback cbSendSMS = new AsyncCallback(EndProcess);
-            IAsyncResult iAResult = delAsyncStart.BeginInvoke(cbSendSMS, null);
+            delAsyncStart.BeginInvoke(cbSendSMS, null);
         }
         /// <summary>
         /// Sends the message to the phone based on the type passed
@@ -902,8 +898,7 @@ namespace CyreZo
 
         private void chkConcMsg_Click(object sender, System.EventArgs e)
         {
-            sender = txtMessage;
-            txtMessage_TextChanged(sender, e);
+            txtMessage_TextChanged(txtMessage, e);
         }
         private delegate void SendSMS();
         private delegate void ThreadSuspend();

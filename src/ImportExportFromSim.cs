@@ -275,7 +275,7 @@ namespace CyreZo
                             {
                                 Contact contact = new Contact(importedContacts[key].Email, importedContacts[key].CompanyName, importedContacts[key].ContactName, importedContacts[key].PhoneNumber,importedContacts[key].ContactType);
                                 
-                                existingContacts.Add(contact.ContactID, contact as BaseRow);
+                                existingContacts.Add(contact.ContactID, contact);
 
                                 count++;
                             }
@@ -284,7 +284,7 @@ namespace CyreZo
                         {
                             Contact contact = new Contact(importedContacts[key].Email, importedContacts[key].CompanyName, importedContacts[key].ContactName, importedContacts[key].PhoneNumber, importedContacts[key].ContactType);
 
-                            existingContacts.Add(contact.ContactID, contact as BaseRow);
+                            existingContacts.Add(contact.ContactID, contact);
 
                             count++;
                         }

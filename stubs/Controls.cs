@@ -16,11 +16,23 @@ namespace CyreZo
 
     /// <summary>
     /// A DataGrid that binds the columns added to a table style after the style was added, as the
-    /// grid of Windows does (Mono's binds them only when the style itself is added).
+    /// grid of Windows does (Mono's binds them only when the style itself is added), and that forgets
+    /// its selected rows when its data source changes, as that grid does (Mono's keeps them, and its
+    /// next mouse-down or arrow key indexes them in the new, maybe shorter, list of rows).
     /// </summary>
     public class ZMDataGrid : DataGrid
     {
         private bool rebinding;
+
+        public new object DataSource
+        {
+            get { return base.DataSource; }
+            set
+            {
+                ResetSelection();
+                base.DataSource = value;
+            }
+        }
 
         public ZMDataGrid()
         {

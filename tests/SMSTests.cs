@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CommonInterfaces;
@@ -91,6 +92,21 @@ namespace CyreZo.Tests
             Select(window, 0);
             Assert.False(Find<Button>(window, "imgButtonReply").Visible);
             Assert.Equal("&Forward", Find<Button>(window, "imgButtonForward").Text);
+        }
+
+        [Fact]
+        public void ClickInAShorterFolderListedAfterALowRowWasSelectedShowsTheClickedMessage()
+        {
+            foreach (string text in new[] { "one", "two", "three", "four" })
+                Seed(SMSFolderType.Inbox, "+447700900101", text);
+            Seed(SMSFolderType.Sent, "+447700900102", "sent");
+            FrmSMS window = OpenSMSWindow();
+            Select(window, 3);
+            Click(window, "flexButtonSentItems");
+            Rectangle row = Grid(window).GetCellBounds(0, 1);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Grid(window), new object[] { new MouseEventArgs(MouseButtons.Left, 1, row.X + 2, row.Y + 2, 0) });
+            Assert.Equal("sent", Find<TextBox>(window, "txtMessage").Text);
         }
 
         [Fact]

@@ -18,7 +18,9 @@ namespace CyreZo
     /// A DataGrid that binds the columns added to a table style after the style was added, as the
     /// grid of Windows does (Mono's binds them only when the style itself is added), and that forgets
     /// its selected rows when its data source changes, as that grid does (Mono's keeps them, and its
-    /// next mouse-down or arrow key indexes them in the new, maybe shorter, list of rows).
+    /// next mouse-down or arrow key indexes them in the new, maybe shorter, list of rows). With no
+    /// data source it does nothing on entering, leaving and its dialog keys, as that grid does (Mono's
+    /// still edits, moves or ends the edit of rows that don't exist).
     /// </summary>
     public class ZMDataGrid : DataGrid
     {
@@ -42,6 +44,23 @@ namespace CyreZo
                 if (e.Action == CollectionChangeAction.Add && !rebinding)
                     style.GridColumnStyles.CollectionChanged += delegate { Rebind(style); };
             };
+        }
+
+        protected override void OnEnter(EventArgs e)
+        {
+            if (ListManager != null)
+                base.OnEnter(e);
+        }
+
+        protected override void OnLeave(EventArgs e)
+        {
+            if (ListManager != null)
+                base.OnLeave(e);
+        }
+
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            return ListManager != null && base.ProcessDialogKey(keyData);
         }
 
         private void Rebind(DataGridTableStyle style)

@@ -33,6 +33,13 @@ namespace CyreZo.Tests
             Grid(window).CurrentCell = new DataGridCell(row, Grid(window).CurrentCell.ColumnNumber == 1 ? 2 : 1);
         }
 
+        private static void ClickRow(FrmSMS window, int row)
+        {
+            Rectangle cell = Grid(window).GetCellBounds(row, 1);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Grid(window), new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + 2, cell.Y + 2, 0) });
+        }
+
         private static void Click(FrmSMS window, string button)
         {
             Find<Button>(window, button).PerformClick();
@@ -103,10 +110,27 @@ namespace CyreZo.Tests
             FrmSMS window = OpenSMSWindow();
             Select(window, 3);
             Click(window, "flexButtonSentItems");
-            Rectangle row = Grid(window).GetCellBounds(0, 1);
-            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(Grid(window), new object[] { new MouseEventArgs(MouseButtons.Left, 1, row.X + 2, row.Y + 2, 0) });
+            ClickRow(window, 0);
             Assert.Equal("sent", Find<TextBox>(window, "txtMessage").Text);
+        }
+
+        [Fact]
+        public void EmptyFolderListTakesFocusTabAndEscapeAndTheNextFolderStillShowsTheClickedMessage()
+        {
+            Seed(SMSFolderType.Inbox, "+447700900101", "one");
+            FrmSMS window = OpenSMSWindow();
+            Click(window, "flexButtonOutbox");
+            Assert.Equal(0, Rows(window));
+            Assert.True(Grid(window).Focus());
+            foreach (Keys key in new[] { Keys.Tab, Keys.Escape })
+            {
+                Message down = Message.Create(Grid(window).Handle, 0x100, (System.IntPtr)(int)key, System.IntPtr.Zero);
+                Grid(window).PreProcessMessage(ref down);
+            }
+            Find<Button>(window, "flexButtonInbox").Focus();
+            Click(window, "flexButtonInbox");
+            ClickRow(window, 0);
+            Assert.Equal("one", Find<TextBox>(window, "txtMessage").Text);
         }
 
         [Fact]

@@ -20,7 +20,9 @@ namespace CyreZo
     /// its selected rows when its data source changes, as that grid does (Mono's keeps them, and its
     /// next mouse-down or arrow key indexes them in the new, maybe shorter, list of rows). With no
     /// data source it does nothing on entering, leaving and its dialog keys, as that grid does (Mono's
-    /// still edits, moves or ends the edit of rows that don't exist).
+    /// still edits, moves or ends the edit of rows that don't exist), and paints its whole client area
+    /// as background, as that grid does (Mono's leaves the band of its default column headers unpainted,
+    /// so the rows drawn there before stay).
     /// </summary>
     public class ZMDataGrid : DataGrid
     {
@@ -61,6 +63,13 @@ namespace CyreZo
         protected override bool ProcessDialogKey(Keys keyData)
         {
             return ListManager != null && base.ProcessDialogKey(keyData);
+        }
+
+        protected override void OnPaint(PaintEventArgs pe)
+        {
+            if (ListManager == null)
+                pe.Graphics.Clear(BackgroundColor);
+            base.OnPaint(pe);
         }
 
         private void Rebind(DataGridTableStyle style)

@@ -347,6 +347,22 @@ namespace CyreZo.Tests
         }
 
         [Fact]
+        public void DeleteAllLeavesNoDeletedMessageDrawnInTheEmptiedList()
+        {
+            Seed(SMSFolderType.Deleted, "+447700900103", "three");
+            FrmSMS window = OpenSMSWindow();
+            Click(window, "flexButtonDeleteItems");
+            Select(window, 0);
+            Rectangle firstRow = Grid(window).GetCellBounds(0, 0);
+            Bitmap list = new Bitmap(Grid(window).Width, Grid(window).Height);
+            Grid(window).DrawToBitmap(list, Grid(window).ClientRectangle);
+            answers.Enqueue(DialogResult.Yes);
+            Click(window, "imgButtonForward");
+            Grid(window).DrawToBitmap(list, Grid(window).ClientRectangle);
+            Assert.Equal(Grid(window).BackgroundColor.ToArgb(), list.GetPixel(firstRow.X + 2, firstRow.Y + 2).ToArgb());
+        }
+
+        [Fact]
         public void PartsOfAConcatenatedMessageAreDeletedTogetherAndAnIncompleteSetIsRefused()
         {
             Seed(SMSFolderType.Inbox, "+447700900101", "first ", ctid: "m1|2|1");
